@@ -1,0 +1,11 @@
+namespace Tile16_Decoupled
+{
+    /// <summary>
+    /// Decides whether a tile may travel between two points; TileMover consults it before every
+    /// move.
+    /// </summary>
+    public interface BoardPathFinder
+    {
+        bool PathExists(Point form, Point to);
+    }
+}

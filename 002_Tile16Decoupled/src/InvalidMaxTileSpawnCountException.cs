@@ -1,0 +1,12 @@
+using System;
+
+namespace Tile16_Decoupled
+{
+    public class InvalidMaxTileSpawnCountException: Exception
+    {
+        public InvalidMaxTileSpawnCountException(): base()
+        {
+            
+        }
+    }
+}
