@@ -83,7 +83,7 @@ namespace UnityEngine {
 	public class Collision2D {
 		public GameObject gameObject { get; private set; }
 
-		public Collision2D(GameObject other) {
+		internal Collision2D(GameObject other) {
 			gameObject = other;
 		}
 	}

@@ -41,7 +41,7 @@ namespace UnityEngine {
 		/// <summary>
 		/// The root objects of the scene.
 		/// </summary>
-		public static readonly List<GameObject> Objects = new List<GameObject>();
+		private static readonly List<GameObject> roots = new List<GameObject>();
 		internal static int levelToLoad = -1;
 		private static Func<GameObject[]>[] scenes;
 		private static float gameTime;
@@ -57,16 +57,16 @@ namespace UnityEngine {
 
 		private static void Load(int index) {
 			levelToLoad = -1;
-			Objects.Clear();
+			roots.Clear();
 			toDestroy.Clear();
 			contacts.Clear();
 			pressed = null;
-			Objects.AddRange(scenes[index]());
+			roots.AddRange(scenes[index]());
 			foreach (var go in Live()) Send(go, "Awake");
 		}
 
 		internal static void Add(GameObject root) {
-			Objects.Add(root);
+			roots.Add(root);
 			foreach (var go in Live(root)) Send(go, "Awake");
 		}
 
@@ -91,7 +91,7 @@ namespace UnityEngine {
 			Broadcast("Update");
 			foreach (var due in toDestroy.FindAll(d => d.Value <= gameTime)) {
 				toDestroy.Remove(due);
-				Objects.Remove(due.Key);
+				roots.Remove(due.Key);
 			}
 			if (levelToLoad < 0) return false;
 			Load(levelToLoad);
@@ -169,7 +169,7 @@ namespace UnityEngine {
 		/// </summary>
 		public static List<GameObject> Live(GameObject root = null) {
 			var all = new List<GameObject>();
-			foreach (var go in root == null ? Objects : new List<GameObject> { root })
+			foreach (var go in root == null ? roots : new List<GameObject> { root })
 				Collect(go, all);
 			return all;
 		}

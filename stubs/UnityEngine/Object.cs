@@ -34,10 +34,6 @@ namespace UnityEngine {
 
 		public bool activeSelf { get; private set; } = true;
 
-		public bool activeInHierarchy {
-			get { return activeSelf && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
-		}
-
 		public void SetActive(bool value) {
 			activeSelf = value;
 		}
@@ -118,7 +114,6 @@ namespace UnityEngine {
 	public class Transform : Component {
 		public Vector3 position;
 		public Vector3 localScale = new Vector3(1f, 1f, 1f);
-		internal Transform parent;
 		internal readonly List<Transform> children = new List<Transform>();
 
 		public Transform GetChild(int index) {
@@ -126,7 +121,6 @@ namespace UnityEngine {
 		}
 
 		public void SetParent(Transform parent) {
-			this.parent = parent;
 			parent.children.Add(this);
 		}
 	}
