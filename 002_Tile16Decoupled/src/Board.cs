@@ -33,6 +33,7 @@ namespace Tile16_Decoupled
         /// count reaches zero.
         /// </summary>
         private readonly Dictionary<int, int> tileValueCount;
+        private readonly Random rand = new Random();
 
         public Board(int width, int height)
         {
@@ -149,7 +150,6 @@ namespace Tile16_Decoupled
         /// </summary>
         protected virtual Point GenerateRandomUnoccupiedPoint()
         {
-            Random rand = new Random();
             var keys = new List<Point>(unoccupiedGrid.Keys);
             Point point = keys[rand.Next(unoccupiedGrid.Count)];
             return point;

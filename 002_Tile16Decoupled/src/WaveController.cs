@@ -70,9 +70,8 @@ namespace Tile16_Decoupled
         protected virtual int GenerateSpawnCount()
         {
             Random rand = new Random();
-            // Returns 2..max inclusive. Random.Next throws if max is 1, since 2 > 1+1 is false
-            // only when max is at least 1... max of 1 gives Next(2,2), which returns 2.
-            return rand.Next(2, maxTileSpawnCount+1);
+            // Returns 2..max inclusive, or 1 when max is 1.
+            return rand.Next(Math.Min(2, maxTileSpawnCount), maxTileSpawnCount+1);
         }
 
         /// <summary>
