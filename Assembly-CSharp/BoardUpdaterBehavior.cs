@@ -5,13 +5,13 @@ using UnityEngine;
 public class BoardUpdaterBehavior : MonoBehaviour {
 	public GameObject tileGO;
 	public Tile16_Decoupled.Board GameBoard = null;
-	private TileCreatorBehaviorMediator tileCreatorMediatorMediator = null;
+	private TileCreatorBehaviorMediator tileCreatorMediator = null;
 	private TileCreator tileCreator;
 	private GameObject curTile;
 
 	void Start() {
-		tileCreatorMediatorMediator = new TileCreatorBehaviorMediator(GameBoard);
-		tileCreator = new TileCreator(tileCreatorMediatorMediator);
+		tileCreatorMediator = new TileCreatorBehaviorMediator(GameBoard);
+		tileCreator = new TileCreator(tileCreatorMediator);
 	}
 
 	/// <summary>
@@ -23,7 +23,7 @@ public class BoardUpdaterBehavior : MonoBehaviour {
 		// Create, which reads the current new tile.
 		var tiles = GameBoard.PopNewlyCreatedTiles();
 		foreach (var tile in tiles) {
-			tileCreatorMediatorMediator.SetNewTile((GameObject)Instantiate(tileGO));
+			tileCreatorMediator.SetNewTile((GameObject)Instantiate(tileGO));
 			tileCreator.Create(tile.Key, tile.Value);
 		}
 	}

@@ -20,9 +20,9 @@ public class ProgressControllerBehavior : MonoBehaviour {
 		if (!animator.GetCurrentAnimatorStateInfo(0).IsName("Idle")) return;
 		// E.g. Time 0.5 with WaveTimeOut 2 gives a fill of 0.75; the bar drains as the wave timer
 		// runs.
-		var worldTimePower = 1 - (GameController.Time / GameController.WaveTimeOut);
-		progressBar.fillAmount = worldTimePower;
+		var waveProgress = 1 - (GameController.Time / GameController.WaveTimeOut);
+		progressBar.fillAmount = waveProgress;
 		// Triggers slightly below 1 so rounding cannot skip the pop.
-		if (worldTimePower > .99) animator.SetTrigger("Pop");
+		if (waveProgress > .99) animator.SetTrigger("Pop");
 	}
 }

@@ -16,7 +16,7 @@ public class TileControllerBehavior : MonoBehaviour {
 	void Awake() {
 		tileController = new Tile16_Unity_Testable.TileController();
 		mediator = new TileControllerBehaviorMediator(this);
-		mediator.SetTileInputController(tileController);
+		mediator.SetTileController(tileController);
 		mediator.UnityBoardUpdater = CurBoardUpdater;
 		tileController.SetMediator(mediator);
 	}

@@ -5,7 +5,7 @@ public class TileControllerBehaviorMediator : TileControllerMediator {
 	
 	private Animator animator;
 	private BoxCollider2D boxCollider;
-	private Rigidbody2D ridgidBody;
+	private Rigidbody2D rigidBody;
 	private SpriteRenderer spriteRenderer;
 	private AudioSource sfxPickUp, sfxDrop, sfxCombine;
 	private TextMesh tileLabelMesh;
@@ -20,7 +20,7 @@ public class TileControllerBehaviorMediator : TileControllerMediator {
 		InitializeComponents();
 	}
 
-	public void SetTileInputController(TileController tileController) {
+	public void SetTileController(TileController tileController) {
 		this.tileController = tileController;
 	}
 
@@ -31,7 +31,7 @@ public class TileControllerBehaviorMediator : TileControllerMediator {
 	private void InitializeComponents() {
 		animator = tileControllerBehaviour.GetComponent<Animator>();
 		boxCollider = tileControllerBehaviour.GetComponent<BoxCollider2D>();
-		ridgidBody = tileControllerBehaviour.GetComponent<Rigidbody2D>();
+		rigidBody = tileControllerBehaviour.GetComponent<Rigidbody2D>();
 		spriteRenderer = tileControllerBehaviour.GetComponent<SpriteRenderer>();
 		tileLabelMesh = tileControllerBehaviour.transform.GetChild(0).gameObject.GetComponent<TextMesh>();
 
@@ -46,7 +46,7 @@ public class TileControllerBehaviorMediator : TileControllerMediator {
 	}
 
 	/// <summary>
-	/// Exits until SetTileInputController has run, since FixedUpdate may fire first.
+	/// Exits until SetTileController has run, since FixedUpdate may fire first.
 	/// </summary>
 	public void MoveMouse() {
 		if (tileController == null) return;
@@ -82,7 +82,7 @@ public class TileControllerBehaviorMediator : TileControllerMediator {
 	}
 
 	public void KinematicSet() {
-		ridgidBody.isKinematic = true;
+		rigidBody.isKinematic = true;
 	}
 
 	public Vector2 GetPosition() {
@@ -90,7 +90,7 @@ public class TileControllerBehaviorMediator : TileControllerMediator {
 	}
 
 	public Vector2 GetVelocity() {
-		return ridgidBody.velocity;
+		return rigidBody.velocity;
 	}
 
 	public float GetBoundSizeX() {
@@ -118,7 +118,7 @@ public class TileControllerBehaviorMediator : TileControllerMediator {
 	}
 
 	public void KinematicUnset() {
-		ridgidBody.isKinematic = false;
+		rigidBody.isKinematic = false;
 	}
 
 	public void PlayDropAnimation() {
@@ -138,7 +138,7 @@ public class TileControllerBehaviorMediator : TileControllerMediator {
 	}
 
 	public void SetVelocity(Vector2 velocity) {
-		ridgidBody.velocity = velocity;
+		rigidBody.velocity = velocity;
 	}
 
 	public void SetPosition(Vector2 vector2) {

@@ -76,7 +76,7 @@ namespace Tile16_Decoupled
         public void AddTile(Tile tile, Point point)
         {
             AssertCoordinatesNotOutOfRange(point);
-            AssertCoordindateNotOccupied(point);
+            AssertCoordinateNotOccupied(point);
 
             // The range and occupancy checks above run first, so a failed add leaves every map
             // unchanged.
@@ -103,7 +103,7 @@ namespace Tile16_Decoupled
                 tileValueCount[tile.GetValue()] = 1;
         }
 
-        private void AssertCoordindateNotOccupied(Point point)
+        private void AssertCoordinateNotOccupied(Point point)
         {
             if(TileExists(point))
                 throw new BoardLocationOccupiedException();
@@ -112,7 +112,7 @@ namespace Tile16_Decoupled
         private void AssertCoordinatesNotOutOfRange(Point point)
         {
             if(point.X < 0 || point.Y < 0 || point.X >= width || point.Y >= height)
-                throw new InvalidBoardCoordinatesExcpetion();
+                throw new InvalidBoardCoordinatesException();
         }
 
         public bool Empty()
@@ -163,11 +163,11 @@ namespace Tile16_Decoupled
         public Tile GetTile(Point point)
         {
             AssertCoordinatesNotOutOfRange(point);
-            AssertCoordindateOccupied(point);
+            AssertCoordinateOccupied(point);
             return occupiedGrid[point];
         }
 
-        private void AssertCoordindateOccupied(Point point)
+        private void AssertCoordinateOccupied(Point point)
         {
             if(TileNotExists(point))
                 throw new BoardLocationNotOccupiedException();
@@ -219,9 +219,9 @@ namespace Tile16_Decoupled
         /// </summary>
         public Dictionary<Point, Tile> PopNewlyCreatedTiles()
         {
-            Dictionary<Point, Tile>  tn = newlyAddedTiles;
+            Dictionary<Point, Tile>  poppedTiles = newlyAddedTiles;
             newlyAddedTiles = new Dictionary<Point, Tile>();
-            return tn;
+            return poppedTiles;
         }
 
         /// <summary>

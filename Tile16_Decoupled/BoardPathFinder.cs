@@ -6,6 +6,6 @@ namespace Tile16_Decoupled
     /// </summary>
     public interface BoardPathFinder
     {
-        bool PathExists(Point form, Point to);
+        bool PathExists(Point from, Point to);
     }
 }

@@ -5,7 +5,7 @@ namespace Tile16_Decoupled
     /// </summary>
     public class NullPathFinder : BoardPathFinder
     {
-        public bool PathExists(Point form, Point to)
+        public bool PathExists(Point from, Point to)
         {
             return true;
         }

@@ -53,10 +53,10 @@ namespace Tile16_Decoupled
         /// </summary>
         public override int GetHashCode()
         {
-            int x = Y;
-            x <<= 16;
-            x |= X; 
-            return x;
+            int hash = Y;
+            hash <<= 16;
+            hash |= X; 
+            return hash;
         }
 
         public override  string    ToString  ()

@@ -186,12 +186,12 @@ namespace Tile16_Unity_Testable
 
             float tileWidth = tcm.GetTileWidth();
 
-            float tileSideLength = tileWidth / 2f;
+            float halfTileWidth = tileWidth / 2f;
 
             // Cell (x, y) is centred half a tile in from its corner; with width 1 and corner (2,
             // 2), cell (1, 3) sits at (3.5, 5.5).
             Vector2 position =
-                   ( new Vector2( pos.X * tileWidth + tileSideLength, pos.Y * tileWidth + tileSideLength ) ) +
+                   ( new Vector2( pos.X * tileWidth + halfTileWidth, pos.Y * tileWidth + halfTileWidth ) ) +
                    tcm.GetGridLowerLeftCorner();
 
             string valueText = tile.GetValue().ToString();
@@ -405,15 +405,15 @@ namespace Tile16_Unity_Testable
             pos = newPos;
         }
 
-        private void RemoveFromTileLists( TileController tileInputController )
+        private void RemoveFromTileLists( TileController tileController )
         {
-            OnScreenTileList.Remove( tileInputController );
-            List<TileController> sameValueTiles = TileControllerDictionary[tileInputController.tile];
-            sameValueTiles.Remove( tileInputController );
+            OnScreenTileList.Remove( tileController );
+            List<TileController> sameValueTiles = TileControllerDictionary[tileController.tile];
+            sameValueTiles.Remove( tileController );
 
             // Empty lists are removed so a value with no tiles on screen has no dictionary entry.
             if ( sameValueTiles.Count == 0 )
-                TileControllerDictionary.Remove( tileInputController.tile );
+                TileControllerDictionary.Remove( tileController.tile );
         }
 
         private void RevertTilesOfSameValue()

@@ -11,7 +11,7 @@ public class BoardTests {
 		var board = new Board(4, 4);
 		board.AddTile(new Tile(2), new Point(1, 1));
 		Assert.Throws<BoardLocationOccupiedException>(() => board.AddTile(new Tile(3), new Point(1, 1)));
-		Assert.Throws<InvalidBoardCoordinatesExcpetion>(() => board.AddTile(new Tile(3), new Point(4, 0)));
+		Assert.Throws<InvalidBoardCoordinatesException>(() => board.AddTile(new Tile(3), new Point(4, 0)));
 		Assert.Equal(1, board.TileCount());
 		Assert.Equal(15, board.NumberOfUnoccupiedSpace());
 		Assert.Equal(2, board.GetTile(new Point(1, 1)).GetValue());
@@ -65,7 +65,7 @@ public class BoardTests {
 
 public class TileMoverTests {
 	private class RefusingPathFinder : BoardPathFinder {
-		public bool PathExists(Point form, Point to) {
+		public bool PathExists(Point from, Point to) {
 			return false;
 		}
 	}

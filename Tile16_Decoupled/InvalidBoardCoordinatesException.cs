@@ -5,9 +5,9 @@ namespace Tile16_Decoupled
     /// <summary>
     /// Thrown when a point lies outside the board's width and height.
     /// </summary>
-    public class InvalidBoardCoordinatesExcpetion : Exception
+    public class InvalidBoardCoordinatesException : Exception
     {
-        public InvalidBoardCoordinatesExcpetion() : base()
+        public InvalidBoardCoordinatesException() : base()
         {
             
         }
