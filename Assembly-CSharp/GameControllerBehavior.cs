@@ -55,9 +55,7 @@ public class GameControllerBehavior : MonoBehaviour {
 	}
 
 	private void SetupGameBoardForOtherBehaviors() {
-		// The cast yields null if the controller's board is not a Tile16_Decoupled.Board, and
-		// every later setup step would get null.
-		GameBoard = gameController.GameBoard as Board;
+		GameBoard = gameController.GameBoard;
 		UnityBoardUpdater.GameBoard = GameBoard;
 	}
 
@@ -69,14 +67,14 @@ public class GameControllerBehavior : MonoBehaviour {
 		waveController.SetBoard(GameBoard);
 		waveController.SetWinConditions(winConditions);
 		waveController.InitializeNewGame();
-		gameController.SetWaveController(waveController as IWaveController);
+		gameController.SetWaveController(waveController);
 	}
 
 	private void SetupWinCondition() {
 		winConditions = new WinConditions();
 		winConditions.SetBoard(GameBoard);
 		winConditions.WinningTileValue = winningTileValue;
-		gameController.SetWinCondition(winConditions as IWinConditions);
+		gameController.SetWinCondition(winConditions);
 	}
 
 	void Update () {

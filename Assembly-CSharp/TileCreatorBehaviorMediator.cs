@@ -18,8 +18,7 @@ public class TileCreatorBehaviorMediator : TileCreatorMediator {
 	/// Dividing by the scale gives the unscaled width, e.g. bounds 2 at scale 0.5 gives 4.
 	/// </summary>
 	public float GetTileWidth() {
-		var width = spriteRenderer.bounds.size.x / newTile.transform.localScale.x;
-		return width;
+		return spriteRenderer.bounds.size.x / newTile.transform.localScale.x;
 	}
 
 	public Vector2 GetGridLowerLeftCorner() {

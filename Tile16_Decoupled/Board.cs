@@ -151,8 +151,7 @@ namespace Tile16_Decoupled
         protected virtual Point GenerateRandomUnoccupiedPoint()
         {
             var keys = new List<Point>(unoccupiedGrid.Keys);
-            Point point = keys[rand.Next(unoccupiedGrid.Count)];
-            return point;
+            return keys[rand.Next(unoccupiedGrid.Count)];
         }
 
         public int NumberOfUnoccupiedSpace()
