@@ -198,7 +198,7 @@ namespace Tile16_Unity_Testable
 
             // Tile values start at 1, so value 1 takes the first colour; the modulo wraps the
             // sixteen colours, giving value 17 the same colour as value 1.
-            Color32 tileColor = colorList[ ( tile.GetValue() - 1 ) % 16 ];
+            Color32 tileColor = colorList[ ( tile.GetValue() - 1 ) % colorList.Count ];
 
             tcm.SetValueText( valueText );
             tcm.SetTilePosition( position );
