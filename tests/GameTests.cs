@@ -7,8 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// The jobs of the game, driven through the example's scenes and the engine's stand-in by the
-/// player's commands.
+/// What the player does in the game, driven through the example's scenes and the engine's
+/// stand-in by the player's commands.
 /// </summary>
 public class GameTests : IDisposable {
 	private readonly TextWriter console = Console.Out;
