@@ -15,8 +15,8 @@ public class TileControllerBehaviorMediator : TileControllerMediator {
 
 	public BoardUpdaterBehavior UnityBoardUpdater = null;
 
-	public TileControllerBehaviorMediator(MonoBehaviour tileController) {
-		tileControllerBehaviour = tileController;
+	public TileControllerBehaviorMediator(MonoBehaviour tileControllerBehaviour) {
+		this.tileControllerBehaviour = tileControllerBehaviour;
 		InitializeComponents();
 	}
 
